@@ -81,7 +81,10 @@ public sealed class FirstPersonController : NetworkBehaviour
         Collect(player, pickup);
     }
 
-    /// <summary>Takes the amount out of the inventory and lays it as a pickup at the position.</summary>
+    /// <summary>
+    /// Takes the amount out of the inventory and lays it as a pickup at the position; a player who
+    /// holds less is refused and nothing is laid.
+    /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void CmdReleaseItem(FirstPersonController player, string itemId, int amount, int slot, Vector3 position)
     {

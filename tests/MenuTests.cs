@@ -80,7 +80,9 @@ public sealed class MenuTests : PluginSession
         Run("key K LeftControl");
         Assert.True(Shows("LeftControl + K"));
         Assert.Contains("ToggleSettings = LeftControl + K", ConfigText);
-        Run("key Escape", "key K", "key F7");
+
+        Restart();
+        Run("key K", "key F7");
         Assert.False(Shows("ORE AUTO PICKUP"));
         Run("key K LeftControl");
         Assert.True(Shows("ORE AUTO PICKUP"));
