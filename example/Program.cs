@@ -3,10 +3,10 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using Object = UnityEngine.Object;
 using Mirror;
 using StonewardsOreAutoPickup;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Program
 {
@@ -34,14 +34,15 @@ public sealed class Host
 {
     public const float FrameLength = 1f / 30f;
 
-    private Host(FirstPersonController player)
+    private Host(FirstPersonController player, OreAutoPickupPlugin plugin)
     {
         Player = player;
+        Plugin = plugin;
     }
 
     public FirstPersonController Player { get; }
 
-    public OreAutoPickupPlugin Plugin { get; private set; }
+    public OreAutoPickupPlugin Plugin { get; }
 
     /// <summary>Builds the level, then loads the plugin onto a new GameObject.</summary>
     public static Host Start()
@@ -66,9 +67,7 @@ public sealed class Host
         Profile(iron, Item("EMERALD", "Emerald"));
         new Font("Jersey10-Regular");
 
-        var host = new Host(player);
-        host.Plugin = new GameObject("BepInEx_Manager").AddComponent<OreAutoPickupPlugin>();
-        return host;
+        return new Host(player, new GameObject("BepInEx_Manager").AddComponent<OreAutoPickupPlugin>());
     }
 
     public void Quit()
