@@ -35,7 +35,7 @@ namespace StonewardsOreAutoPickup
         private static readonly Color Text = new Color(0.95f, 0.95f, 0.95f, 1.00f);
         private static readonly Color MutedText = new Color(0.69f, 0.72f, 0.76f, 1.00f);
         private static readonly Color Divider = new Color(0.71f, 0.63f, 0.48f, 0.42f);
-        private static readonly MethodInfo InventoryGetItemCountMethod = typeof(InventorySystem).GetMethod("GetItemCount", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new[] { typeof(string) }, null);
+        private static readonly MethodInfo InventoryGetItemCountMethod = typeof(InventorySystem).GetMethod("GetItemCount", AllInstance, null, new[] { typeof(string) }, null);
 
         private readonly Dictionary<string, OreOption> _oresById = new Dictionary<string, OreOption>(StringComparer.Ordinal);
         private readonly List<OreOption> _orderedOres = new List<OreOption>();
@@ -43,7 +43,7 @@ namespace StonewardsOreAutoPickup
         private readonly Dictionary<string, PendingPickup> _pendingPickups = new Dictionary<string, PendingPickup>(StringComparer.Ordinal);
         private readonly List<PickupToast> _pickupToasts = new List<PickupToast>();
         private bool _warnedAboutInventoryCount;
-        private static readonly BindingFlags AllInstance = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+        private const BindingFlags AllInstance = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
         private static readonly FieldInfo ResourceClustersField = typeof(DigMatterProfileSO).GetField("resourceClusters", AllInstance);
         private readonly Dictionary<Type, FieldInfo> _clusterItemFields = new Dictionary<Type, FieldInfo>();
 
