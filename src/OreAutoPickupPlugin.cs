@@ -269,7 +269,7 @@ namespace StonewardsOreAutoPickup
                     TrackRequestedPickup(player, item.itemID);
                     if (_useManualPickup.Value) player.CmdPickupItem(player, pickup);
                     else player.CmdAutoPickupItem(player, pickup);
-                    Logger.LogDebug("Pickup request: item=" + item.itemID + ", world object=" + pickup.GetInstanceID() + ", route=" + (_useManualPickup.Value ? "manual" : "auto"));
+                    Logger.LogDebug("Pickup request: item=" + item.itemID + ", world object=" + instanceId + ", route=" + (_useManualPickup.Value ? "manual" : "auto"));
                     // At most MaxPickupRequestsPerScan (8) commands go out per scan; with a 0.32 s
                     // interval that caps requests at about 25 per second, and objects left over
                     // wait for the next scan.

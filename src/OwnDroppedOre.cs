@@ -84,11 +84,10 @@ namespace StonewardsOreAutoPickup
                     return;
                 }
 
-                Vector3 position = (Vector3)__args[4];
                 var request = new DropRequest
                 {
                     Id = id,
-                    Position = position,
+                    Position = (Vector3)__args[4],
                     Deadline = Time.unscaledTime + IdentificationWindow
                 };
                 // Snapshot every pickup that exists before the original release runs, so only a
@@ -107,7 +106,6 @@ namespace StonewardsOreAutoPickup
         internal static void Observe(PickableItem[] pickups, Vector3 playerPosition)
         {
             float now = Time.unscaledTime;
-            var maxDistanceSquared = MatchRadius * MatchRadius;
             // Walks backwards so RemoveAt(i) does not skip the next request.
             for (int i = Pending.Count - 1; i >= 0; i--)
             {
@@ -117,7 +115,7 @@ namespace StonewardsOreAutoPickup
                     PickableItem match = null;
                     // Starts at 2.8² = 7.84, so only the nearest candidate strictly inside 2.8 m
                     // of the drop position wins.
-                    float best = maxDistanceSquared;
+                    float best = MatchRadius * MatchRadius;
                     foreach (var item in pickups)
                     {
                         if (item == null || !item.isActiveAndEnabled
